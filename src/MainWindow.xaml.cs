@@ -252,19 +252,19 @@ namespace DYNSIMTool
 
                                     // The line after a matching CompSlate header starts with the
                                     // component count. The lines after that list component
-                                    // numbers, and the scan stops at the next CompSlate header or
-                                    // after 98 lines. Reading past the end of the file throws.
+                                    // numbers, and the scan stops at the next CompSlate or
+                                    // MethodSlate header, at the end of the file, or after 98 lines.
                                     string[] cells = ss[i + 1].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
                                     compN = int.Parse(cells[0]);
 
-                                    for (int l = 2; l < 100; l++)
+                                    for (int l = 2; l < 100 && i + l < ss.Length; l++)
                                     {
                                         // RemoveEmptyEntries turns a blank line into an empty
                                         // array, so cccc[0] throws on a blank line. The same
                                         // applies to ccc[0] above.
                                         string[] cccc = ss[i + l].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
 
-                                        if (cccc[0] == "CompSlate")
+                                        if (cccc[0] == "CompSlate" || cccc[0] == "MethodSlate")
                                         {
                                             break;
                                         }
