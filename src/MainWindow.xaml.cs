@@ -93,6 +93,7 @@ namespace DYNSIMTool
                         catch
                         {
                             errorlog("Can't load ThemoData.xml file");
+                            return;
                         }
 
                         // ChildNodes[1] assumes the XML declaration is node 0 and the root element
@@ -238,6 +239,10 @@ namespace DYNSIMTool
                             // Lines are split on both the ASCII space and the full-width space,
                             // because the file is read as Shift_JIS and may hold either.
                             string[] ccc = ss[i].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (ccc.Length == 0)
+                            {
+                                continue;
+                            }
 
                             if (ccc[0] == "Component")
                             {
@@ -252,17 +257,21 @@ namespace DYNSIMTool
 
                                     // The line after a matching CompSlate header starts with the
                                     // component count. The lines after that list component
-                                    // numbers, and the scan stops at the next CompSlate or
-                                    // MethodSlate header, at the end of the file, or after 98 lines.
+                                    // numbers, and the scan stops once that many components are
+                                    // found, at the next CompSlate or MethodSlate header, at the
+                                    // end of the file, or after 98 lines.
                                     string[] cells = ss[i + 1].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
                                     compN = int.Parse(cells[0]);
 
-                                    for (int l = 2; l < 100 && i + l < ss.Length; l++)
+                                    for (int l = 2; l < 100 && i + l < ss.Length && compnamesdict.Count < compN; l++)
                                     {
                                         // RemoveEmptyEntries turns a blank line into an empty
-                                        // array, so cccc[0] throws on a blank line. The same
-                                        // applies to ccc[0] above.
+                                        // array, so blank lines are skipped here and above.
                                         string[] cccc = ss[i + l].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+                                        if (cccc.Length == 0)
+                                        {
+                                            continue;
+                                        }
 
                                         if (cccc[0] == "CompSlate" || cccc[0] == "MethodSlate")
                                         {
