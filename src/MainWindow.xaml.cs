@@ -99,7 +99,7 @@ namespace DYNSIMTool
                         // ChildNodes[1] assumes the XML declaration is node 0 and the root element
                         // is node 1. Each child's first attribute is compared with the engine
                         // name, ignoring case.
-                        foreach (XmlNode node1 in xDoc.ChildNodes[1] as XmlNode)
+                        foreach (XmlNode node1 in xDoc.ChildNodes[1])
                         {
                             if (node1.Attributes[0].Value.ToLower() == ENGINEN.Text.ToLower())
                             {
@@ -430,7 +430,7 @@ namespace DYNSIMTool
                             {
                                 // Column 0 is Stream and columns 1 to 5 are F to W, so component j
                                 // sits in column 6 + j and matrix row 5 + j.
-                                buff2[5 + j + 1] = double.Parse(ssgg[4 + j + 1, i]).ToString("0.0000000");
+                                buff2[6 + j] = double.Parse(ssgg[5 + j, i]).ToString("0.0000000");
                             }
 
 
@@ -442,11 +442,9 @@ namespace DYNSIMTool
                         //ファイルを削除する
                         File.Delete(filePath);
 
-                        Encoding enc = Encoding.GetEncoding("Shift_JIS");
-
                         // The IC table is always written to result.csv in Shift_JIS, so component
                         // names in Japanese stay readable. Each run replaces the file.
-                        StreamWriter writer = new StreamWriter("result.csv", false, enc);
+                        StreamWriter writer = new StreamWriter("result.csv", false, sjisEnc);
 
                         //DataTableの列数を取得
                         int colCnt = datatable.Columns.Count, n = colCnt - 1;
@@ -455,7 +453,7 @@ namespace DYNSIMTool
                         //DataGridのFieldNameを取得
                         for (var col = 0; col < colCnt; col++)
                         {
-                            buf = datatable.Columns[col].Caption.ToString();
+                            buf = datatable.Columns[col].Caption;
                             buf = this.EncloseDoubleQuotesIfNeed(buf);
 
                             writer.Write(buf);    //取得したFieldNameを「,」で区切って表示する
@@ -465,9 +463,8 @@ namespace DYNSIMTool
                         writer.Write("\r\n");
 
                         // DataGridからデータを指定して取得
-                        foreach (DataRow dr in datatable.Rows)
+                        foreach (DataRow row in datatable.Rows)
                         {
-                            DataRow row = dr as DataRow;
                             for (var col = 0; col < colCnt; col++)
                             {
                                 // CellValueを文字列として出力
