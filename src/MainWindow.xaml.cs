@@ -140,7 +140,7 @@ namespace DYNSIMTool
                         }
 
                         List<datas> datasdict = new List<datas>();
-                        List<List<string>> ss = new List<List<string>>();
+                        List<List<string>> csvrows = new List<List<string>>();
                         StList.Items.Clear();
 
                         for (int i = 0; i <= element.Objects.Length - 1; i++)
@@ -155,7 +155,7 @@ namespace DYNSIMTool
                                     // the CSV rows.
                                     if (element.Objects[i].Name != null)
                                     {
-                                        ss.Add(new List<string> { element.Objects[i].Name, element.Objects[i].Params[j].Name, element.Objects[i].Params[j].Asgmt });
+                                        csvrows.Add(new List<string> { element.Objects[i].Name, element.Objects[i].Params[j].Name, element.Objects[i].Params[j].Asgmt });
                                     }
                                 }
                             }
@@ -181,7 +181,7 @@ namespace DYNSIMTool
                         // read. With no encoding given, CsvWriter uses the system default.
                         using (CsvWriter csv = new CsvWriter("result_"+ lbtype.SelectedItem.ToString() + ".csv"))
                         {
-                            csv.Write(ss);
+                            csv.Write(csvrows);
                         }
                     }
                 }
@@ -223,10 +223,10 @@ namespace DYNSIMTool
                         }
                         Encoding sjisEnc = Encoding.GetEncoding("shift_jis");
                         // ファイルを1行ずつ読み込む
-                        string[] ss;
+                        string[] lines;
                         try
                         {
-                            ss = File.ReadAllLines(compfile, sjisEnc);
+                            lines = File.ReadAllLines(compfile, sjisEnc);
                         }
                         catch
                         {
@@ -234,25 +234,25 @@ namespace DYNSIMTool
                             return;
                         }
 
-                        for (int i = 0; i < ss.Length; i++){
+                        for (int i = 0; i < lines.Length; i++){
 
                             // Lines are split on both the ASCII space and the full-width space,
                             // because the file is read as Shift_JIS and may hold either.
-                            string[] ccc = ss[i].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (ccc.Length == 0)
+                            string[] tokens = lines[i].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (tokens.Length == 0)
                             {
                                 continue;
                             }
 
-                            if (ccc[0] == "Component")
+                            if (tokens[0] == "Component")
                             {
-                                compdict.Add(new compl { cnum = ccc[1], cname = ccc[2] });
+                                compdict.Add(new compl { cnum = tokens[1], cname = tokens[2] });
                             }
-                            else if (ccc[0] == "CompSlate")
+                            else if (tokens[0] == "CompSlate")
                             {
-                                compsdict.Add(new compsl { cnum = ccc[1], csname = ccc[2] });
+                                compsdict.Add(new compsl { cnum = tokens[1], csname = tokens[2] });
 
-                                if(ccc[2] == CompSlateList.SelectedItem.ToString())
+                                if(tokens[2] == CompSlateList.SelectedItem.ToString())
                                 {
 
                                     // The line after a matching CompSlate header starts with the
@@ -260,20 +260,20 @@ namespace DYNSIMTool
                                     // numbers, and the scan stops once that many components are
                                     // found, at the next CompSlate or MethodSlate header, at the
                                     // end of the file, or after 98 lines.
-                                    string[] cells = ss[i + 1].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+                                    string[] cells = lines[i + 1].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
                                     compN = int.Parse(cells[0]);
 
-                                    for (int l = 2; l < 100 && i + l < ss.Length && compnamesdict.Count < compN; l++)
+                                    for (int l = 2; l < 100 && i + l < lines.Length && compnamesdict.Count < compN; l++)
                                     {
                                         // RemoveEmptyEntries turns a blank line into an empty
                                         // array, so blank lines are skipped here and above.
-                                        string[] cccc = ss[i + l].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
-                                        if (cccc.Length == 0)
+                                        string[] slatetokens = lines[i + l].Split(new string[] { " ", "　" }, StringSplitOptions.RemoveEmptyEntries);
+                                        if (slatetokens.Length == 0)
                                         {
                                             continue;
                                         }
 
-                                        if (cccc[0] == "CompSlate" || cccc[0] == "MethodSlate")
+                                        if (slatetokens[0] == "CompSlate" || slatetokens[0] == "MethodSlate")
                                         {
                                             break;
                                         }
@@ -283,11 +283,11 @@ namespace DYNSIMTool
                                         // component numbers, so compnamesdict takes names in the
                                         // order they appear in the slate. A number that is not
                                         // defined earlier in the file is skipped.
-                                        for (int w = 0; w < cccc.Length; w++)
+                                        for (int w = 0; w < slatetokens.Length; w++)
                                         {
                                             for (int m = 0; m < compdict.Count; m++)
                                             {
-                                                if (cccc[w] == compdict[m].cnum)
+                                                if (slatetokens[w] == compdict[m].cnum)
                                                 {
                                                     compnamesdict.Add(compdict[m].cname);
                                                 }
@@ -303,7 +303,7 @@ namespace DYNSIMTool
 
                             // The scan ends at the first MethodSlate line, so Component and
                             // CompSlate records after it are never seen.
-                            if (ccc[0] == "MethodSlate")
+                            if (tokens[0] == "MethodSlate")
                             {
                                 break;
                             }
@@ -340,10 +340,10 @@ namespace DYNSIMTool
                         }
                         Encoding sjisEnc = Encoding.GetEncoding("shift_jis");
                         // ファイルを1行ずつ読み込む
-                        string[] ss;
+                        string[] lines;
                         try
                         {
-                            ss = File.ReadAllLines(filePath, sjisEnc);
+                            lines = File.ReadAllLines(filePath, sjisEnc);
                         }
                         catch
                         {
@@ -352,54 +352,54 @@ namespace DYNSIMTool
                         }
 
 
-                        List<string> buff1 = new List<string>();
+                        List<string> keys = new List<string>();
                         // Key order here fixes the matrix layout: five fixed suffixes per stream,
                         // then one Z[name] per component in compnamesdict order. Adding or
                         // reordering suffixes means changing the divisor and the table columns to
                         // match.
                         for (int i = 0; i < StList.SelectedItems.Count; i++)
                         {
-                            buff1.Add(StList.SelectedItems[i].ToString() + ".F");
-                            buff1.Add(StList.SelectedItems[i].ToString() + ".H");
-                            buff1.Add(StList.SelectedItems[i].ToString() + ".P");
-                            buff1.Add(StList.SelectedItems[i].ToString() + ".T");
-                            buff1.Add(StList.SelectedItems[i].ToString() + ".W");
+                            keys.Add(StList.SelectedItems[i].ToString() + ".F");
+                            keys.Add(StList.SelectedItems[i].ToString() + ".H");
+                            keys.Add(StList.SelectedItems[i].ToString() + ".P");
+                            keys.Add(StList.SelectedItems[i].ToString() + ".T");
+                            keys.Add(StList.SelectedItems[i].ToString() + ".W");
                             for (int j = 0; j < compnamesdict.Count; j++)
                             {
-                                buff1.Add(StList.SelectedItems[i].ToString() + ".Z[" + compnamesdict[j] + "]");
+                                keys.Add(StList.SelectedItems[i].ToString() + ".Z[" + compnamesdict[j] + "]");
                             }
                         }
 
                         // Rows are F, H, P, T, W and then one row per component in compnamesdict
                         // order; columns follow StList.SelectedItems order. Any cell that no line
                         // fills stays null, and double.Parse in the table loop then throws.
-                        string[,] ssgg = new string[(5 + compnamesdict.Count),StList.SelectedItems.Count];
+                        string[,] values = new string[(5 + compnamesdict.Count),StList.SelectedItems.Count];
 
-                        foreach (string line in ss)
+                        foreach (string line in lines)
                         {
                             // Split() with no arguments splits on every whitespace character and
                             // keeps empty entries, so only a line whose name and value are
                             // separated by one whitespace character puts the value in columns[1].
                             string[] columns = line.Split();
-                            foreach (string insert in buff1)
+                            foreach (string key in keys)
                             {
                                 if (columns.Length > 1)
                                 {
-                                    if (insert == columns[0])
+                                    if (key == columns[0])
                                     {
                                         // IndexOf returns the first match, so if two selected
                                         // streams produce the same key the value always lands in
                                         // the earlier stream's block.
-                                        int buffindex = buff1.IndexOf(columns[0]);
+                                        int keyindex = keys.IndexOf(columns[0]);
                                         // Each selected stream owns a block of (5 + component
-                                        // count) consecutive entries in buff1, so the index
+                                        // count) consecutive entries in keys, so the index
                                         // divides into a stream column and a field row. With 3
                                         // components a block is 8 wide: index 13 gives stream 1,
                                         // field 5, which is Z of the first component.
-                                        int b = buffindex / (5 + compnamesdict.Count);
-                                        int a = buffindex % (5 + compnamesdict.Count) ;
+                                        int streamindex = keyindex / (5 + compnamesdict.Count);
+                                        int fieldindex = keyindex % (5 + compnamesdict.Count) ;
 
-                                        ssgg[a, b] = columns[1];
+                                        values[fieldindex, streamindex] = columns[1];
                                     }
                                 }
                             }
@@ -417,24 +417,24 @@ namespace DYNSIMTool
 
                         for (int i = 0; i < StList.SelectedItems.Count; i++)
                         {
-                            var buff2 = datatable.NewRow();
-                            buff2["Stream"]      = StList.SelectedItems[i].ToString();
+                            var streamrow = datatable.NewRow();
+                            streamrow["Stream"]      = StList.SelectedItems[i].ToString();
                             // The values are parsed and formatted with the current culture, so a
                             // decimal-comma locale reads and writes these numbers differently.
-                            buff2["F"]    = double.Parse(ssgg[0, i]).ToString("0.0000");
-                            buff2["H"]    = double.Parse(ssgg[1, i]).ToString("0.00");
-                            buff2["P"]    = double.Parse(ssgg[2, i]).ToString("0.00");
-                            buff2["T"]    = double.Parse(ssgg[3, i]).ToString("0.00");
-                            buff2["W"]    = double.Parse(ssgg[4, i]).ToString("0.0000");
+                            streamrow["F"]    = double.Parse(values[0, i]).ToString("0.0000");
+                            streamrow["H"]    = double.Parse(values[1, i]).ToString("0.00");
+                            streamrow["P"]    = double.Parse(values[2, i]).ToString("0.00");
+                            streamrow["T"]    = double.Parse(values[3, i]).ToString("0.00");
+                            streamrow["W"]    = double.Parse(values[4, i]).ToString("0.0000");
                             for (int j = 0; j < compnamesdict.Count; j++)
                             {
                                 // Column 0 is Stream and columns 1 to 5 are F to W, so component j
                                 // sits in column 6 + j and matrix row 5 + j.
-                                buff2[6 + j] = double.Parse(ssgg[5 + j, i]).ToString("0.0000000");
+                                streamrow[6 + j] = double.Parse(values[5 + j, i]).ToString("0.0000000");
                             }
 
 
-                            datatable.Rows.Add(buff2);
+                            datatable.Rows.Add(streamrow);
                         }
 
                         dgst.ItemsSource = datatable.DefaultView;
