@@ -128,10 +128,10 @@ namespace DYNSIMTool
                             errorlog("'" + filePath + "' is not existing");
                         }
 
-                        FirstS element;
+                        FlowSheetS element;
                         try
                         {
-                            element = JsonConvert.DeserializeObject<FirstS>(File.ReadAllText(filePath));
+                            element = JsonConvert.DeserializeObject<FlowSheetS>(File.ReadAllText(filePath));
                         }
                         catch
                         {
@@ -624,7 +624,7 @@ namespace DYNSIMTool
         }
 
 
-        public class FirstS
+        public class FlowSheetS
         {
             [JsonProperty("version")]
             public string Version { get; set; }
@@ -633,10 +633,10 @@ namespace DYNSIMTool
             public string Name { get; set; }
 
             [JsonProperty("objects")]
-            public Object[] Objects { get; set; }
+            public FlowSheetObject[] Objects { get; set; }
         }
 
-        public class Object
+        public class FlowSheetObject
         {
             [JsonProperty("name")]
             public string Name { get; set; }
